@@ -58,7 +58,7 @@ namespace DrawingToolsLibrary
         {
         }
 
-        protected override void AddMeasurement(DICOMViewerDAL.Measurement mes)
+        public override void AddMeasurement(DICOMViewerDAL.Measurement mes)
         {
             AngleMeasurement newMeasurement = new AngleMeasurement(mes, this, MCI, CurrentZoom, myCurrentData);
             _Measurements.Add(newMeasurement);

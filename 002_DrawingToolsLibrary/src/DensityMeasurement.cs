@@ -57,6 +57,20 @@ namespace DrawingToolsLibrary
         }
 
         /// <summary>
+        /// Builds the cross, grab square and label of a saved probe at its first point, as the
+        /// drawing constructor does, and shows the stored value.
+        /// </summary>
+        protected override void BuildFiguresFromDB(Measurement mes)
+        {
+            _crossPoint = _Points[0];
+            _cross = MCI.GraphicHandler.CreateCross(_crossPoint.RealPoint, _shapes, new ShapeInfo("Main", _mesTool, Color.Yellow), Color.Violet);
+            _catchingCross = MCI.GraphicHandler.CreateSquare(_crossPoint.RealPoint, Color.Transparent, _catchingShapes, new ShapeInfo("Main", _mesTool, Color.Transparent), StaticRepository.CatchingRectangleSize);
+            _ValueText = MCI.GraphicHandler.CreateLabel(Color.Cyan, _shapes);
+            _ValueText.UpdatePosition(new Point(_crossPoint.RealPoint.X + 2, _crossPoint.RealPoint.Y - 15));
+            _ValueText.UpdateText(mes.DisplayString);
+        }
+
+        /// <summary>
         /// The base adjusts the point, then cross, grab square and label are moved to it with the
         /// usual label offset.
         /// </summary>

@@ -39,7 +39,7 @@ namespace DrawingToolsLibrary
             _selectedMes.OnMovingStart();
         }
 
-        protected override void AddMeasurement(DICOMViewerDAL.Measurement mes)
+        public override void AddMeasurement(DICOMViewerDAL.Measurement mes)
         {
             DensityMeasurement newMeasurement = new DensityMeasurement(mes, this, MCI, CurrentZoom, myCurrentData);
             _Measurements.Add(newMeasurement);

@@ -239,7 +239,7 @@ namespace DrawingToolsLibrary
         public virtual void Calculate()
         {
          }
-        protected virtual void AddMeasurement(Measurement mes)
+        public virtual void AddMeasurement(Measurement mes)
         {
          }
      
