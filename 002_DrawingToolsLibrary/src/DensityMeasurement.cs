@@ -40,7 +40,12 @@ namespace DrawingToolsLibrary
             _crossPoint = new MeasurementPoint(MousePosition, MCI.iImageManipulator);
             _Points.Add(_crossPoint);
 
-            _cross = MCI.GraphicHandler.CreateCross(_crossPoint.RealPoint, _shapes, new ShapeInfo("Main", pDensityTool, Color.Yellow), Color.Violet);
+            CreateFigures();
+        }
+
+        private void CreateFigures()
+        {
+            _cross = MCI.GraphicHandler.CreateCross(_crossPoint.RealPoint, _shapes, new ShapeInfo("Main", _mesTool, Color.Yellow), Color.Violet);
             _catchingCross = MCI.GraphicHandler.CreateSquare(_crossPoint.RealPoint, Color.Transparent, _catchingShapes, new ShapeInfo("Main", _mesTool, Color.Transparent), StaticRepository.CatchingRectangleSize);
 
             _ValueText = MCI.GraphicHandler.CreateLabel(Color.Cyan, _shapes);
@@ -57,16 +62,12 @@ namespace DrawingToolsLibrary
         }
 
         /// <summary>
-        /// Builds the cross, grab square and label of a saved probe at its first point, as the
-        /// drawing constructor does, and shows the stored value.
+        /// Builds the figures of a saved probe at its first point and shows the stored value.
         /// </summary>
         protected override void BuildFiguresFromDB(Measurement mes)
         {
             _crossPoint = _Points[0];
-            _cross = MCI.GraphicHandler.CreateCross(_crossPoint.RealPoint, _shapes, new ShapeInfo("Main", _mesTool, Color.Yellow), Color.Violet);
-            _catchingCross = MCI.GraphicHandler.CreateSquare(_crossPoint.RealPoint, Color.Transparent, _catchingShapes, new ShapeInfo("Main", _mesTool, Color.Transparent), StaticRepository.CatchingRectangleSize);
-            _ValueText = MCI.GraphicHandler.CreateLabel(Color.Cyan, _shapes);
-            _ValueText.UpdatePosition(new Point(_crossPoint.RealPoint.X + 2, _crossPoint.RealPoint.Y - 15));
+            CreateFigures();
             _ValueText.UpdateText(mes.DisplayString);
         }
 

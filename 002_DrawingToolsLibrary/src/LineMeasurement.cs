@@ -47,8 +47,7 @@ namespace DrawingToolsLibrary
             _endPoint = new MeasurementPoint(MousePosition, MCI.iImageManipulator);
             _Points.Add(_endPoint);
 
-            _line = MCI.GraphicHandler.CreateLine(MousePosition, MousePosition, _shapes, new ShapeInfo("Line", pLineTool, Color.Yellow), Color.YellowGreen, false, StaticRepository.LineWidth);
-            _crossStart = MCI.GraphicHandler.CreateCross(MousePosition, _shapes, new ShapeInfo("Start", _mesTool, Color.Orange), Color.YellowGreen);
+            CreateLineAndStartCross();
 
             _ValueText = MCI.GraphicHandler.CreateLabel(Color.Cyan, _shapes);
             UpdateLines(false);
@@ -79,15 +78,23 @@ namespace DrawingToolsLibrary
                 _startPoint = _Points[0];
                 _endPoint = _Points[1];
 
-                _line = MCI.GraphicHandler.CreateLine(_startPoint.RealPoint, _endPoint.RealPoint, _shapes, new ShapeInfo("Line", _mesTool, Color.Yellow), Color.YellowGreen, false, StaticRepository.LineWidth);
-                _crossStart = MCI.GraphicHandler.CreateCross(_startPoint.RealPoint, _shapes, new ShapeInfo("Start", _mesTool, Color.Orange), Color.YellowGreen);
-                _crossEnd = MCI.GraphicHandler.CreateCross(_endPoint.RealPoint, _shapes, new ShapeInfo("End", _mesTool, Color.Orange), Color.YellowGreen);
-                CreateCatchingShapes();
+                CreateLineAndStartCross();
+                CreateEndCrossAndCatchingShapes();
             }
         }
 
-        private void CreateCatchingShapes()
+        private void CreateLineAndStartCross()
         {
+            _line = MCI.GraphicHandler.CreateLine(_startPoint.RealPoint, _endPoint.RealPoint, _shapes, new ShapeInfo("Line", _mesTool, Color.Yellow), Color.YellowGreen, false, StaticRepository.LineWidth);
+            _crossStart = MCI.GraphicHandler.CreateCross(_startPoint.RealPoint, _shapes, new ShapeInfo("Start", _mesTool, Color.Orange), Color.YellowGreen);
+        }
+
+        /// <summary>
+        /// The end cross and the transparent grab shapes of a finished line.
+        /// </summary>
+        private void CreateEndCrossAndCatchingShapes()
+        {
+            _crossEnd = MCI.GraphicHandler.CreateCross(_endPoint.RealPoint, _shapes, new ShapeInfo("End", _mesTool, Color.Orange), Color.YellowGreen);
             _catchingLine = MCI.GraphicHandler.CreateLine(_startPoint.RealPoint, _endPoint.RealPoint, _catchingShapes, new ShapeInfo("Line", _mesTool, Color.Orange), Color.Transparent, false, StaticRepository.CatchingLineWidth);
             _catchingCrossStart = MCI.GraphicHandler.CreateSquare(_startPoint.RealPoint, Color.Transparent, _catchingShapes, new ShapeInfo("Start", _mesTool, Color.Transparent), StaticRepository.CatchingRectangleSize);
             _catchingCrossEnd = MCI.GraphicHandler.CreateSquare(_endPoint.RealPoint, Color.Transparent, _catchingShapes, new ShapeInfo("End", _mesTool, Color.Transparent), StaticRepository.CatchingRectangleSize);
@@ -167,10 +174,7 @@ namespace DrawingToolsLibrary
         public override void OnDrawingClick(Point MousePosition, int ClicksNumber, double Zoom, out bool IsLastClick)
         {
             if (ClicksNumber == END_DRAWING)
-            {
-                _crossEnd = MCI.GraphicHandler.CreateCross(_endPoint.RealPoint, _shapes, new ShapeInfo("End", _mesTool, Color.Orange), Color.YellowGreen);
-                CreateCatchingShapes();
-            }
+                CreateEndCrossAndCatchingShapes();
 
             UpdateLines(true);
 

@@ -65,16 +65,22 @@ namespace DrawingToolsLibrary
             return (s, e) => handler(this, e);
         }
 
+        private System.EventHandler PassWithoutPosition(ToolsMouseEventHandler handler)
+        {
+            if (handler == null) return null;
+            return (s, e) => handler(this, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
+        }
+
         public ToolsMouseEventHandler MouseEnter
         {
             get { return _enter; }
-            set { _enter = value; if (WinShape != null) WinShape.MouseEnter = value == null ? null : new System.EventHandler((s, e) => value(this, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0))); }
+            set { _enter = value; if (WinShape != null) WinShape.MouseEnter = PassWithoutPosition(value); }
         }
 
         public ToolsMouseEventHandler MouseLeave
         {
             get { return _leave; }
-            set { _leave = value; if (WinShape != null) WinShape.MouseLeave = value == null ? null : new System.EventHandler((s, e) => value(this, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0))); }
+            set { _leave = value; if (WinShape != null) WinShape.MouseLeave = PassWithoutPosition(value); }
         }
 
         public ToolsMouseEventHandler MouseDown
