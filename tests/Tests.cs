@@ -237,7 +237,7 @@ static class Tests
         Equal(true, h.Lines.Any(l => l.StartPoint == new Point(20, 20) && l.EndPoint == new Point(80, 100)), "line");
         h.Tool(MeasurementTools.Density).AddMeasurement(Saved(h, 1, 50, 30));
         h.Tool(MeasurementTools.Angle).AddMeasurement(Saved(h, 3, 50, 100, 50, 50, 100, 50));
-        Equal(true, h.Texts.Contains("42.0 px") && h.Texts.Contains("42.0"), "labels");
+        Equal(true, h.Texts.Contains("42.0 px") && h.Texts.Contains("42.0") && h.Texts.Contains("42.0°"), "labels");
         Equal("200,100|100,100|100,200|100,60|80,100|20,20", string.Join("|", h.Crosses.Select(p => p.X + "," + p.Y)), "crosses");
     }
 

@@ -117,6 +117,7 @@ namespace DrawingToolsLibrary
             _DrawingClicksAmount = 3;
 
             _ValueText = MCI.GraphicHandler.CreateLabel(Color.Cyan, _shapes);
+            _ValueText.UpdateText(_DBMeasurement.DisplayString);
             _ValueText.UpdatePosition(GetLabelPosition());
 
             InteractiveCalculation = true;
