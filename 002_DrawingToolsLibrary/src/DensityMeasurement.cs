@@ -142,13 +142,13 @@ namespace DrawingToolsLibrary
 
             PointF pFrom = new PointF(_crossPoint.AbsolutePoint.X / (float)Zoom, _crossPoint.AbsolutePoint.Y / (float)Zoom);
 
-            // Coordinates are rounded to the nearest pixel before the check, so (511.6,20.2)
-            // becomes (512,20) and is out of range on a frame 512 pixels wide. Any exception, from
-            // the pixel check or the analysis call, ends in the N/A label.
+            // Coordinates are taken down to the pixel that holds them before the check, so (511.6,20.2)
+            // reads pixel (511,20). Any exception, from the pixel check or the analysis call, ends in
+            // the N/A label.
             try
             {
                 //test whether density measurement is within image bounds, exception otherwise
-                Color clr = MCI.iImageManipulator.GetCurrentFrameBitmap().GetPixel((int)Math.Round(pFrom.X), (int)Math.Round(pFrom.Y));
+                Color clr = MCI.iImageManipulator.GetCurrentFrameBitmap().GetPixel((int)Math.Floor(pFrom.X), (int)Math.Floor(pFrom.Y));
 
                 CalculationResult calcResult = myCurrentData.myAnalysisFunction.Calculate(pFrom);
 

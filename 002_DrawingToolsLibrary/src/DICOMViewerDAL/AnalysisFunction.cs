@@ -51,7 +51,7 @@ namespace DICOMViewerDAL
         {
             if (_image == null)
                 _image = new Bitmap(_file.FilePath);
-            Color c = _image.GetPixel((int)Math.Round(p.X), (int)Math.Round(p.Y));
+            Color c = _image.GetPixel((int)Math.Floor(p.X), (int)Math.Floor(p.Y));
             return new CalculationResult(MeasurementSpecs.Density, (c.R + c.G + c.B) / 3.0);
         }
 
