@@ -88,11 +88,13 @@ namespace RemoveInterop
         {
             try
             {
-                RegistryKey cr = Registry.ClassesRoot.OpenSubKey(subkey + "\\shell\\open\\command", true);
-                if (cr != null)
+                using (RegistryKey cr = Registry.ClassesRoot.OpenSubKey(subkey + "\\shell\\open\\command", true))
                 {
-                    //delete value
-                    cr.DeleteValue("command");
+                    if (cr != null)
+                    {
+                        //delete value
+                        cr.DeleteValue("command");
+                    }
                 }
 
             }
