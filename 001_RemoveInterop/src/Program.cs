@@ -34,23 +34,23 @@ namespace RemoveInterop
                 Path = Path.Trim();
                 if ( System.IO.Directory.Exists(Path) == true )
                 {
-                    string U32Folder = System.IO.Path.Combine(Path, "Interop");
+                    string InteropFolder = System.IO.Path.Combine(Path, "Interop");
 				
-                    if ( System.IO.Directory.Exists( U32Folder ) == true )
+                    if ( System.IO.Directory.Exists( InteropFolder ) == true )
                     {
-                        string [] NewU32Location = System.IO.Directory.GetFiles( U32Folder, "Interop.rzdcxLib.dll" );
-                        if ( NewU32Location.Length != 0 )
+                        string [] NewInteropLocation = System.IO.Directory.GetFiles( InteropFolder, "Interop.rzdcxLib.dll" );
+                        if ( NewInteropLocation.Length != 0 )
                         {
-                            string [] ExistingU32Location = System.IO.Directory.GetFiles( Path, "Interop.rzdcxLib.dll" );
+                            string [] ExistingInteropLocation = System.IO.Directory.GetFiles( Path, "Interop.rzdcxLib.dll" );
                             // The swap happens only when both copies exist. The old file is
                             // deleted first because File.Move throws if the destination already
                             // exists, and the moved copy no longer remains in the subfolder.
-                            if ( ExistingU32Location.Length != 0 )
+                            if ( ExistingInteropLocation.Length != 0 )
                             {
                                 // remove the actual location one
-                                System.IO.File.Delete( ExistingU32Location[0] );
+                                System.IO.File.Delete( ExistingInteropLocation[0] );
                                 // move the one from the Interop folder
-                                System.IO.File.Move( NewU32Location[0], System.IO.Path.Combine( Path, "Interop.rzdcxLib.dll" ) );
+                                System.IO.File.Move( NewInteropLocation[0], System.IO.Path.Combine( Path, "Interop.rzdcxLib.dll" ) );
                             }
                         }
                     }
@@ -98,9 +98,8 @@ namespace RemoveInterop
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
             }
         }
     }
