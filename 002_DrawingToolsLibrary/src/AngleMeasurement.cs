@@ -82,12 +82,12 @@ namespace DrawingToolsLibrary
         /// Starts a new angle at the first click: start and peak share the mouse position, so the
         /// first line has zero length until the peak is dragged away.
         /// </summary>
-        public AngleMeasurement(Point MousePosition, AngleTool pLineTool, MeasurementCommonInfo MCI, ToolCurrentData pCurrentData)
+        public AngleMeasurement(Point MousePosition, AngleTool pAngleTool, MeasurementCommonInfo MCI, ToolCurrentData pCurrentData)
             : base(MCI, pCurrentData)
         {
-            _DrawingClicksAmount = 3;
+            _DrawingClicksAmount = END_DRAWING;
 
-            _mesTool = pLineTool;
+            _mesTool = pAngleTool;
 
             _startPoint = new MeasurementPoint(MousePosition, MCI.iImageManipulator);
             _Points.Add(_startPoint);
@@ -95,7 +95,7 @@ namespace DrawingToolsLibrary
             _peakPoint = new MeasurementPoint(MousePosition, MCI.iImageManipulator);
             _Points.Add(_peakPoint);
 
-            _firstLine = MCI.GraphicHandler.CreateLine(MousePosition, MousePosition, _shapes, new ShapeInfo("First line", pLineTool, Color.Yellow), Color.YellowGreen, true, StaticRepository.LineWidth);
+            _firstLine = MCI.GraphicHandler.CreateLine(MousePosition, MousePosition, _shapes, new ShapeInfo("First line", pAngleTool, Color.Yellow), Color.YellowGreen, true, StaticRepository.LineWidth);
             _crossStart = MCI.GraphicHandler.CreateCross(MousePosition, _shapes, new ShapeInfo("Start", _mesTool, Color.Orange), Color.YellowGreen);
 
             _ValueText = MCI.GraphicHandler.CreateLabel(Color.Cyan, _shapes);
@@ -111,10 +111,10 @@ namespace DrawingToolsLibrary
         /// reads _peakPoint and the line figures, which BuildFiguresFromDB sets when the record
         /// holds at least three points.
         /// </summary>
-        public AngleMeasurement(Measurement mes, AngleTool pLineTool, MeasurementCommonInfo MCI, double Zoom, ToolCurrentData pCurrentData)
-            :base(MCI, mes, pLineTool, Zoom, pCurrentData)
+        public AngleMeasurement(Measurement mes, AngleTool pAngleTool, MeasurementCommonInfo MCI, double Zoom, ToolCurrentData pCurrentData)
+            :base(MCI, mes, pAngleTool, Zoom, pCurrentData)
         {
-            _DrawingClicksAmount = 3;
+            _DrawingClicksAmount = END_DRAWING;
 
             _ValueText = MCI.GraphicHandler.CreateLabel(Color.Cyan, _shapes);
             _ValueText.UpdateText(_DBMeasurement.DisplayString);

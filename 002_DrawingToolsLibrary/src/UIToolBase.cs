@@ -93,7 +93,7 @@ namespace DrawingToolsLibrary
         public void HideAll()
         {
           foreach(UIMeasurementInterface m in _Measurements)
-              ((UIMeasurementBase)m).SetVisibility(false);
+              m.SetVisibility(false);
         }
         /// <summary>
         /// Returns the new Measurement record only when drawing starts; a press during a drag or in
@@ -115,7 +115,7 @@ namespace DrawingToolsLibrary
                 OnDrawingStart(MousePosition);
                 // The newest list entry is taken as the measurement that OnDrawingStart just
                 // created, and it gets the next tempID from the shared counter.
-                res = ((UIMeasurementBase)_Measurements[_Measurements.Count - 1]).GetMeasurement(); 
+                res = _Measurements[_Measurements.Count - 1].GetMeasurement(); 
                 res.tempID = ++StaticRepository.NewMeasurementId;
             }
             return res;

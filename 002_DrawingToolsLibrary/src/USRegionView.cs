@@ -35,22 +35,21 @@ using DICOMViewLibrary;
         public void SetArea()
         {
             Point start = new Point(_ImageManipulator.StartPoint.X + (int)
-                                                                     Math.Round((double)(_reg.RegionLocationValue.X *
-                                                                             _ImageManipulator.CurrentRelation), 0),
+                                                                     Math.Round(_reg.RegionLocationValue.X *
+                                                                             _ImageManipulator.CurrentRelation, 0),
                                                                          _ImageManipulator.StartPoint.Y +
                                                                          (int)
                                                                          Math.Round(
-                                                                             (double)
-                                                                             (_reg.RegionLocationValue.Y *
-                                                                              _ImageManipulator.CurrentRelation), 0));
+                                                                             _reg.RegionLocationValue.Y *
+                                                                              _ImageManipulator.CurrentRelation, 0));
             Point end = new Point(start.X +
                                   (int)
                                   Math.Round(
-                                      (double)(_reg.RegionLocationValue.Width * _ImageManipulator.CurrentRelation), 0),
+                                      _reg.RegionLocationValue.Width * _ImageManipulator.CurrentRelation, 0),
                                   start.Y +
                                   (int)
                                   Math.Round(
-                                      (double)(_reg.RegionLocationValue.Height * _ImageManipulator.CurrentRelation),
+                                      _reg.RegionLocationValue.Height * _ImageManipulator.CurrentRelation,
                                       0));
             int width = end.X - start.X;
             int height = end.Y - start.Y;
